@@ -1,0 +1,13 @@
+namespace DLCTextBuilder.ViewModel
+{
+    /// <summary>
+    /// Holds no data or behaviour.
+    /// </summary>
+    public class TextMetaDataVM
+    {
+        public TextMetaDataVM()
+        {
+            
+        }
+    }
+}
