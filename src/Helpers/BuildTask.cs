@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RSG.Base.Configuration;
+using LORVIVIO.Base.Configuration;
 using DLCTextBuilder.ViewModel;
 
 namespace DLCTextBuilder.Helpers
