@@ -32,6 +32,8 @@ namespace DLCTextBuilder.Tests
             Write("GameText/patch_ng/italian.txt", "Ciao\n[HELLO]\nCiao\n");
             Write("Pack/patch_ng/american.txt", "[PACK]\nPack\n");
             Write("Pack/patch_gen9/american_gen9.txt", "[PACK]\nPack\n");
+            Directory.CreateDirectory(Path.Combine(Root, "GameText", "scripts"));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "gxtmaker2.exe"), Path.Combine(Root, "GameText", "scripts", "gxtmaker2.exe"));
             Environment.SetEnvironmentVariable("TOOLS_CONFIG", Path.Combine(Root, "tools.xml"));
         }
 
