@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace DLCTextBuilder
+{
+    /// <summary>
+    /// Starts MainWindow.
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
