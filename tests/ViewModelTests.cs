@@ -59,6 +59,25 @@ namespace DLCTextBuilder.Tests
         }
 
         [Fact]
+        public void AddedTextFileIsListedAndBuiltWithItsLanguage()
+        {
+            DLCManagerViewModel manager = new DLCManagerViewModel();
+            manager.SelectedProject = manager.DLCEntries[1];
+            manager.SelectedBranch = manager.Branches[1];
+            string outside = ToolsTree.Write("Outside/german_added.txt", "[HELLO]\nHallo\n");
+            string added = PathOf("Pack/patch_gen9/german_added.txt");
+
+            manager.SelectedProject.AddTextFile(outside, manager.SelectedBranch);
+
+            Assert.Contains(manager.TextEntries, t => t.FullName == added);
+            Assert.Contains(added, manager.SelectedProject.LanguageFilesToBuild["german"]);
+
+            manager.SelectedProject.AddTextFile(added, manager.SelectedBranch);
+
+            Assert.Single(manager.TextEntries, t => t.FullName == added);
+        }
+
+        [Fact]
         public void LogEntriesTakeTheColourOfTheirLevel()
         {
             DLCGlobals.Instance.Log_Info("an info line");

@@ -77,9 +77,25 @@ namespace DLCTextBuilder.ViewModel
         }
 
 
+        /// <summary>
+        /// Copies the file into the branch's text folder, unless it is already there, and rescans
+        /// so it is listed and built with its language.
+        /// </summary>
         public void AddTextFile( String newTextFile, IBranch currentBranch )
         {
+            string target = Path.Combine(TextFolder(currentBranch), Path.GetFileName(newTextFile));
+            if (Path.GetFullPath(newTextFile) != target)
+                File.Copy(newTextFile, target, true);
+            CheckTextDir(currentBranch);
+        }
 
+        /// <summary>
+        /// The folder that CheckTextDir scans first for every language: the branch text root, plus
+        /// the mapped subfolder unless the root path contains "gta5_dlc".
+        /// </summary>
+        private static string TextFolder(IBranch branch)
+        {
+            return Path.Combine(branch.Text, branch.Text.Contains("gta5_dlc") ? "" : DLCGlobals.BranchToTextFolderMapping[branch.Name]);
         }
         #endregion
 
@@ -132,11 +148,10 @@ namespace DLCTextBuilder.ViewModel
 
             DirectoryInfo d = new DirectoryInfo( gameTextRoot );
 
-            // Every language gets the same search folder: the branch text root, plus the mapped
-            // subfolder unless the root path contains "gta5_dlc".
+            // Every language gets the same search folder.
             Dictionary<string/*language*/, string/*text folder*/> languages = DLCManagerViewModel.Instance.Languages.Select(a => new KeyValuePair<string, string>(
                 a,
-                Path.Combine(currentBranch.Text, currentBranch.Text.Contains("gta5_dlc") ? "" : DLCGlobals.BranchToTextFolderMapping[currentBranch.Name]))).ToDictionary(a => a.Key, a => a.Value);
+                TextFolder(currentBranch))).ToDictionary(a => a.Key, a => a.Value);
             // Tracks paths already claimed, so a file is assigned to only one language.
             var addedFiles = new HashSet<string>();
             
