@@ -21,9 +21,9 @@ namespace DLCTextBuilder.Tests
             return new BuildTask(manager.SelectedProject, manager.SelectedBranch, languages.ToList(), releaseBuild, false, openExplorer).Start();
         }
 
-        private static string LangFolder(string build, string platform)
+        private static string LangFolder(string platformFolder)
         {
-            return Path.Combine(ToolsTree.Root, "Build", build, platform, "data", "lang");
+            return Path.Combine(ToolsTree.Root, "Build", platformFolder, "data", "lang");
         }
 
         [Fact]
@@ -38,7 +38,7 @@ namespace DLCTextBuilder.Tests
             Assert.True(DLCGlobals.BUILD_SUCCESS);
             foreach (string[] platform in new[] { new[] { "x64", "pc" }, new[] { "ps4", "ps4" } })
             {
-                string folder = Path.Combine(ToolsTree.Root, "Build", "Main", platform[0], "patch", "data", "lang");
+                string folder = LangFolder("Main/" + platform[0] + "/patch");
                 string header = "platform " + platform[0] + " key " + platform[1] + "\n";
                 Assert.Equal(header + "HELLO=Hello\n", File.ReadAllText(Path.Combine(folder, "american_rel.rpf")));
                 Assert.Equal(header + "HELLO=Bonjour\n", File.ReadAllText(Path.Combine(folder, "french_rel.rpf")));
@@ -56,8 +56,8 @@ namespace DLCTextBuilder.Tests
 
             foreach (string platform in new[] { "x64", "ps4" })
             {
-                Assert.True(File.Exists(Path.Combine(LangFolder("Pack", platform), "americanDLC.rpf")));
-                Assert.False(File.Exists(Path.Combine(LangFolder("Pack", platform), "germanDLC.rpf")));
+                Assert.True(File.Exists(Path.Combine(LangFolder("Pack/" + platform), "americanDLC.rpf")));
+                Assert.False(File.Exists(Path.Combine(LangFolder("Pack/" + platform), "germanDLC.rpf")));
             }
         }
 
@@ -70,7 +70,7 @@ namespace DLCTextBuilder.Tests
             Assert.Contains("italian.txt(1): text before any label", File.ReadAllText(errors[0]));
             Assert.False(DLCGlobals.BUILD_SUCCESS);
             Assert.Contains(DLCGlobals.Instance.LogEntries, e => e.Severity == LogLevel.Error && e.LogLine == "[GXTMAKER] Build errors, check log");
-            Assert.False(File.Exists(Path.Combine(ToolsTree.Root, "Build", "Main", "x64", "patch", "data", "lang", "italian.rpf")));
+            Assert.False(File.Exists(Path.Combine(LangFolder("Main/x64/patch"), "italian.rpf")));
         }
 
         [Fact]
@@ -106,7 +106,8 @@ namespace DLCTextBuilder.Tests
 
             Build(new DLCManagerViewModel(), false, true, "american", "french");
 
-            string[] expected = { Path.Combine(ToolsTree.Root, "Build", "Main", "ps4", "patch", "data", "lang"), Path.Combine(ToolsTree.Root, "Build", "Main", "x64", "patch", "data", "lang") };
+            string[] expected = { LangFolder("Main/ps4/patch"), LangFolder("Main/x64/patch") };
+            // The openers run on their own: wait for two, then a little more for any repeat.
             for (int i = 0; i < 50 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
                 Thread.Sleep(100);
             Thread.Sleep(200);
