@@ -206,9 +206,9 @@ namespace DLCTextBuilder.ViewModel
                 ObservableCollection<string> resourceFiles;
                 if (LanguageFilesToBuild.TryGetValue(CurrentLanguage, out resourceFiles))
                 {
-                    // Files are passed in reverse scan order. A release build drops any path
-                    // containing "debug", ignoring case.
-                    string filesToBuild = string.Join(" ", resourceFiles.Reverse().Where(a => !releaseBuild || !a.ToLower().Contains("debug")));
+                    // Files are passed in reverse scan order, each quoted. A release build drops
+                    // any path containing "debug", ignoring case.
+                    string filesToBuild = string.Join(" ", resourceFiles.Reverse().Where(a => !releaseBuild || !a.ToLower().Contains("debug")).Select(a => "\"" + a + "\""));
 
                     // A language with no remaining files is skipped entirely: no log and no
                     // platform builds.
@@ -260,15 +260,15 @@ namespace DLCTextBuilder.ViewModel
                             Directory.CreateDirectory(sharedLanguageFolder);
                         }
 
-                        string buildArguments = "-nologwindow -log " + logFilePath + " -platform " + gtxPlatformString + " -platformkey " + gtxPlatformKeyString + " " + sharedLanguageLocation + " " + filesToBuild;
+                        string buildArguments = "-nologwindow -log \"" + logFilePath + "\" -platform " + gtxPlatformString + " -platformkey " + gtxPlatformKeyString + " \"" + sharedLanguageLocation + "\" " + filesToBuild;
                         
-                        buildArguments.Replace("\\\\", "\\");
+                        buildArguments = buildArguments.Replace("\\\\", "\\");
                         // The archive is checked out before the compiler overwrites it.
                         DLCGlobals.Instance.CheckoutFile(sharedLanguageLocation);
                        
                         try
                         {
-                            Process gxtMakerProcess = new Process
+                            using (Process gxtMakerProcess = new Process
                             {
                                 StartInfo = new ProcessStartInfo
                                 {
@@ -278,37 +278,41 @@ namespace DLCTextBuilder.ViewModel
                                     RedirectStandardOutput = true,
                                     CreateNoWindow = true
                                 }
-                            };
-                            gxtMakerProcess.Start();
-                            DLCGlobals.Instance.Log_Info("[GXTMAKER] [BuildTextFiles: " + buildArguments + "]");
+                            })
+                            {
+                                gxtMakerProcess.Start();
+                                DLCGlobals.Instance.Log_Info("[GXTMAKER] [BuildTextFiles: " + buildArguments + "]");
 
-                            // Standard output is read to the end before WaitForExit, so the child
-                            // process cannot stall on a full output pipe.
-                            while (!gxtMakerProcess.StandardOutput.EndOfStream)
-                            {
-                                string line = gxtMakerProcess.StandardOutput.ReadLine();
-                            }
-                            gxtMakerProcess.WaitForExit();
+                                // Standard output is read to the end before WaitForExit, so the child
+                                // process cannot stall on a full output pipe.
+                                while (!gxtMakerProcess.StandardOutput.EndOfStream)
+                                {
+                                    string line = gxtMakerProcess.StandardOutput.ReadLine();
+                                }
+                                gxtMakerProcess.WaitForExit();
 
-                            // Only successful builds add their folder for opening. A failure
-                            // clears the global success flag and returns the log path to the
-                            // caller.
-                            if (gxtMakerProcess.ExitCode == 0)
-                            {
-                                DLCGlobals.Instance.Log_Info("[GXTMAKER] Build finished successfully");
-                                targetLanguageLocation = logFilePath;
-                                explorerPaths.Add(sharedLanguageFolder);
-                            }
-                            else
-                            {
-                                DLCGlobals.Instance.Log_Error("[GXTMAKER] Build errors, check log");
-                                DLCGlobals.BUILD_SUCCESS = false;
-                                errList.Add(logFilePath);
+                                // Only successful builds add their folder for opening. A failure
+                                // clears the global success flag and returns the log path to the
+                                // caller.
+                                if (gxtMakerProcess.ExitCode == 0)
+                                {
+                                    DLCGlobals.Instance.Log_Info("[GXTMAKER] Build finished successfully");
+                                    targetLanguageLocation = logFilePath;
+                                    explorerPaths.Add(sharedLanguageFolder);
+                                }
+                                else
+                                {
+                                    DLCGlobals.Instance.Log_Error("[GXTMAKER] Build errors, check log");
+                                    DLCGlobals.BUILD_SUCCESS = false;
+                                    errList.Add(logFilePath);
+                                }
                             }
                         }
                         catch (Exception)
                         {
                             MessageBox.Show("Make sure that you have //depot/gta5/assets_ng/GameText/scripts/gxtmaker2.exe");
+                            DLCGlobals.Instance.Log_Error("[GXTMAKER] gxtmaker2.exe could not be started");
+                            DLCGlobals.BUILD_SUCCESS = false;
                         }
                     }
                 }
@@ -320,7 +324,10 @@ namespace DLCTextBuilder.ViewModel
             {
                 foreach (var proc in explorerPaths.Select(p => new Process { StartInfo = new ProcessStartInfo(p) { UseShellExecute = true, Verb = "open" } }))
                 {
-                    proc.Start();
+                    using (proc)
+                    {
+                        proc.Start();
+                    }
                 }
             }
 
