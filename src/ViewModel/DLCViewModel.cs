@@ -220,18 +220,18 @@ namespace DLCTextBuilder.ViewModel
                     // For the text projects, we only care about the target data that is in the configuration for that project
                     foreach (Platform platform in selectedBranch.Targets.Keys)
                     {
-                        string gtxPlatformString = DLCGlobals.GetPlatformString(platform);
-                        string gtxPlatformKeyString = DLCGlobals.GetPlatformKeyString(platform);
+                        string gxtPlatformString = DLCGlobals.GetPlatformString(platform);
+                        string gxtPlatformKeyString = DLCGlobals.GetPlatformKeyString(platform);
 
-                        string gtxPlatform = gtxPlatformString;
-                        string targetLanguageLocation = Path.Combine(selectedBranch.Build, gtxPlatformString);
+                        string gxtPlatform = gxtPlatformString;
+                        string targetLanguageLocation = Path.Combine(selectedBranch.Build, gxtPlatformString);
 
                         if (!Directory.Exists(targetLanguageLocation))
                         {
                             Directory.CreateDirectory(targetLanguageLocation);
                         }
 
-                        string sharedLanguageLocation = Path.Combine(selectedBranch.Build, gtxPlatformString);
+                        string sharedLanguageLocation = Path.Combine(selectedBranch.Build, gxtPlatformString);
                         // Example with language "american": a non-DLC release build writes to
                         // Build\<platform>\patch\data\lang\american_rel.rpf. A DLC build writes to
                         // Build\<platform>\data\lang\americanDLC.rpf, and DLC builds never get the
@@ -246,7 +246,7 @@ namespace DLCTextBuilder.ViewModel
 
                         // Spaces and colons in the project name become underscores. One log file
                         // is written per language and platform.
-                        string logFilePath = DLCGlobals.GXT_LOG_DIR + FriendlyName.Replace(' ', '_').Replace(':', '_') + DLCGlobals.GXT_LOGFILE + CurrentLanguage + "_" + gtxPlatformString + ".ulog";
+                        string logFilePath = DLCGlobals.GXT_LOG_DIR + FriendlyName.Replace(' ', '_').Replace(':', '_') + DLCGlobals.GXT_LOGFILE + CurrentLanguage + "_" + gxtPlatformString + ".ulog";
                         string logFileDir = Path.GetDirectoryName(logFilePath);
                         bool wrote_errors = false;
 
@@ -260,7 +260,7 @@ namespace DLCTextBuilder.ViewModel
                             Directory.CreateDirectory(sharedLanguageFolder);
                         }
 
-                        string buildArguments = "-nologwindow -log \"" + logFilePath + "\" -platform " + gtxPlatformString + " -platformkey " + gtxPlatformKeyString + " \"" + sharedLanguageLocation + "\" " + filesToBuild;
+                        string buildArguments = "-nologwindow -log \"" + logFilePath + "\" -platform " + gxtPlatformString + " -platformkey " + gxtPlatformKeyString + " \"" + sharedLanguageLocation + "\" " + filesToBuild;
                         
                         buildArguments = buildArguments.Replace("\\\\", "\\");
                         // The archive is checked out before the compiler overwrites it.
