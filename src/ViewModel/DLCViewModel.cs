@@ -144,10 +144,6 @@ namespace DLCTextBuilder.ViewModel
         public void CheckTextDir( IBranch currentBranch )
         {
             TextEntries.Clear();
-            string gameTextRoot = Path.Combine( currentBranch.Text, DLCGlobals.BranchToTextFolderMapping[currentBranch.Name ] );
-
-            DirectoryInfo d = new DirectoryInfo( gameTextRoot );
-
             // Every language gets the same search folder.
             Dictionary<string/*language*/, string/*text folder*/> languages = DLCManagerViewModel.Instance.Languages.Select(a => new KeyValuePair<string, string>(
                 a,
@@ -223,7 +219,6 @@ namespace DLCTextBuilder.ViewModel
                         string gxtPlatformString = DLCGlobals.GetPlatformString(platform);
                         string gxtPlatformKeyString = DLCGlobals.GetPlatformKeyString(platform);
 
-                        string gxtPlatform = gxtPlatformString;
                         string targetLanguageLocation = Path.Combine(selectedBranch.Build, gxtPlatformString);
 
                         if (!Directory.Exists(targetLanguageLocation))
@@ -248,7 +243,6 @@ namespace DLCTextBuilder.ViewModel
                         // is written per language and platform.
                         string logFilePath = DLCGlobals.GXT_LOG_DIR + FriendlyName.Replace(' ', '_').Replace(':', '_') + DLCGlobals.GXT_LOGFILE + CurrentLanguage + "_" + gxtPlatformString + ".ulog";
                         string logFileDir = Path.GetDirectoryName(logFilePath);
-                        bool wrote_errors = false;
 
                         if (!Directory.Exists(logFileDir))
                         {
@@ -287,7 +281,7 @@ namespace DLCTextBuilder.ViewModel
                                 // process cannot stall on a full output pipe.
                                 while (!gxtMakerProcess.StandardOutput.EndOfStream)
                                 {
-                                    string line = gxtMakerProcess.StandardOutput.ReadLine();
+                                    gxtMakerProcess.StandardOutput.ReadLine();
                                 }
                                 gxtMakerProcess.WaitForExit();
 
@@ -297,7 +291,6 @@ namespace DLCTextBuilder.ViewModel
                                 if (gxtMakerProcess.ExitCode == 0)
                                 {
                                     DLCGlobals.Instance.Log_Info("[GXTMAKER] Build finished successfully");
-                                    targetLanguageLocation = logFilePath;
                                     explorerPaths.Add(sharedLanguageFolder);
                                 }
                                 else
